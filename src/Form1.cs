@@ -89,7 +89,7 @@ namespace tt_wm_480
 										"quality_control_radar_gun.mp3","repealed_speed_limit.mp3","rude_not_to_speed.mp3","siren_still_working.mp3",
 										"sleep_driving.mp3","speedometer.mp3","testing_reflexes.mp3","tornado.mp3","very_long_name.mp3",
 										"wedding.mp3","sleepy_very_sleepy.mp3","click.mp3"};
-			this.path=Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			this.path=Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath)+Path.DirectorySeparatorChar;
 			
 			starterClick=new ThreadStart(paintClick);
 			random=new Random();
@@ -326,7 +326,7 @@ namespace tt_wm_480
 		private void paintRound()
 		{
 			int i=0;
-			// Runs at least 26 frames, cycling the 18 spin images, and keeps going while the
+			// Runs at least 26 frames, cycling the 19 spin images, and keeps going while the
 			// special clip plays in state 3. At 200 ms per frame the minimum is about 5.2 seconds.
 			while(introState==3 || i<=25)
 			{
@@ -334,7 +334,7 @@ namespace tt_wm_480
 				// held.
 				if (!this.isClick)
 				{
-					offScreenGraphics.DrawImage(gameFn.Instance.spin[i % 18], 0, 0);
+					offScreenGraphics.DrawImage(gameFn.Instance.spin[i % 19], 0, 0);
 					i++;
 					this.Invoke(new paintAll(doPaint));
 					this.thread1.Join(200);

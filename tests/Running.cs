@@ -1,0 +1,86 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace tt_wm_480.Tests
+{
+	/// <summary>
+	/// Runs the program from its entry point on a thread of its own and reaches into the form it
+	/// opens: its fields, its off-screen bitmap and its events.
+	/// </summary>
+	class Running : IDisposable
+	{
+		public readonly mainForm Form;
+		public readonly Thread Program;
+
+		public Running()
+		{
+			Program = new Thread(() => typeof(mainForm).Assembly.EntryPoint.Invoke(null, null));
+			Program.Start();
+			Assert.True(WaitFor(() => Application.OpenForms.Count > 0, 10000), "no form opened");
+			Form = (mainForm)Application.OpenForms[0];
+		}
+
+		public T Get<T>(string name)
+		{
+			return (T)Field(name).GetValue(Form);
+		}
+
+		public void Set(string name, object value)
+		{
+			Field(name).SetValue(Form, value);
+		}
+
+		static FieldInfo Field(string name)
+		{
+			return typeof(mainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+		}
+
+		/// <summary>Raises an event through the form's own On method, on the form's thread.</summary>
+		public void Raise(string onEvent, EventArgs e)
+		{
+			MethodInfo m = typeof(Form).GetMethod(onEvent, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null);
+			Form.Invoke((MethodInvoker)(() => m.Invoke(Form, new object[] { e })));
+		}
+
+		public void Press(int x, int y)
+		{
+			Raise("OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+		}
+
+		/// <summary>The colour of the off-screen bitmap that the form copies to the screen.</summary>
+		public Color Pixel(int x, int y)
+		{
+			return Get<Bitmap>("offScreenBitmap").GetPixel(x, y);
+		}
+
+		public static bool WaitFor(Func<bool> done, int ms)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(ms);
+			while (!done())
+			{
+				if (DateTime.Now > end)
+					return false;
+				Thread.Sleep(10);
+			}
+			return true;
+		}
+
+		public bool WaitForButtonScreen()
+		{
+			return WaitFor(() => Get<int>("introState") == 1 && !Get<bool>("isPlaying"), 15000);
+		}
+
+		public void Dispose()
+		{
+			if (Program.IsAlive && !Form.IsDisposed)
+				Form.Invoke((MethodInvoker)Form.Close);
+			Assert.True(Program.Join(10000), "the program did not end");
+		}
+	}
+}
