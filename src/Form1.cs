@@ -137,6 +137,7 @@ namespace tt_wm_480
 			this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.mainForm_MouseDown);
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.mainForm_Closing);
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.mainForm_KeyUp);
+			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.mainForm_KeyPress);
 			this.Resize += new System.EventHandler(this.mainForm_Resize);
 			this.ResumeLayout(false);
 		}
