@@ -71,9 +71,17 @@ namespace tt_wm_480.Tests
 			return true;
 		}
 
+		/// <summary>Waits until taps are accepted and the released button is drawn.</summary>
 		public bool WaitForButtonScreen()
 		{
-			return WaitFor(() => Get<int>("introState") == 1 && !Get<bool>("isPlaying"), 15000);
+			return WaitFor(() => Get<int>("introState") == 1 && !Get<bool>("isPlaying") && !Get<Thread>("soundThread").IsAlive
+				&& Pixel(241, 354) == gameFn.Instance.click0.GetPixel(0, 0), 15000);
+		}
+
+		/// <summary>Blanks the off-screen bitmap on the form's thread, so that a redraw shows.</summary>
+		public void Blank()
+		{
+			Form.Invoke((MethodInvoker)(() => Get<Graphics>("offScreenGraphics").Clear(Color.Black)));
 		}
 
 		public void Dispose()

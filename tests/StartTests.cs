@@ -22,7 +22,6 @@ namespace tt_wm_480.Tests
 				Assert.Equal(0, run.Get<int>("introState"));
 				Assert.True(run.WaitForButtonScreen());
 				Assert.Equal(gameFn.Instance.gbg.GetPixel(0, 0), run.Pixel(5, 555));
-				Assert.Equal(gameFn.Instance.click0.GetPixel(0, 0), run.Pixel(241, 354));
 			}
 		}
 
@@ -32,7 +31,7 @@ namespace tt_wm_480.Tests
 			using (var run = new Running())
 			{
 				Assert.True(run.WaitForButtonScreen());
-				run.Get<Graphics>("offScreenGraphics").Clear(Color.Black);
+				run.Blank();
 				run.Raise("OnActivated", EventArgs.Empty);
 				Assert.Equal(gameFn.Instance.click0.GetPixel(0, 0), run.Pixel(241, 354));
 

@@ -30,7 +30,6 @@ namespace tt_wm_480.Tests
 				Assert.True(Running.WaitFor(() => run.Get<string>("curFileName") != "click.mp3", 5000));
 				Assert.InRange(Array.IndexOf(run.Get<string[]>("soundName"), run.Get<string>("curFileName")), 0, 32);
 				Assert.True(run.WaitForButtonScreen());
-				Assert.Equal(Released, run.Pixel(241, 354));
 
 				run.Press(241, 354);
 				Assert.Equal(2, run.Get<int>("clickCount"));
@@ -65,7 +64,7 @@ namespace tt_wm_480.Tests
 			using (var run = new Running())
 			{
 				Assert.True(run.WaitForButtonScreen());
-				run.Get<Graphics>("offScreenGraphics").Clear(Color.Black);
+				run.Blank();
 				run.Press(241, 228);
 				Assert.False(run.Get<bool>("isPlaying"));
 				Assert.Equal(0, run.Get<int>("clickCount"));
