@@ -15,6 +15,9 @@ namespace tt_wm_480.Tests
 	/// </summary>
 	class Running : IDisposable
 	{
+		/// <summary>The colour of the released button, click0.</summary>
+		public static Color Released { get { return gameFn.Instance.click0.GetPixel(0, 0); } }
+
 		public readonly mainForm Form;
 		public readonly Thread Program;
 
@@ -75,7 +78,7 @@ namespace tt_wm_480.Tests
 		public bool WaitForButtonScreen()
 		{
 			return WaitFor(() => Get<int>("introState") == 1 && !Get<bool>("isPlaying") && !Get<Thread>("soundThread").IsAlive
-				&& Pixel(241, 354) == gameFn.Instance.click0.GetPixel(0, 0), 15000);
+				&& Pixel(241, 354) == Released, 15000);
 		}
 
 		/// <summary>Blanks the off-screen bitmap on the form's thread, so that a redraw shows.</summary>

@@ -33,7 +33,7 @@ namespace tt_wm_480.Tests
 				Assert.True(run.WaitForButtonScreen());
 				run.Blank();
 				run.Raise("OnActivated", EventArgs.Empty);
-				Assert.Equal(gameFn.Instance.click0.GetPixel(0, 0), run.Pixel(241, 354));
+				Assert.Equal(Running.Released, run.Pixel(241, 354));
 
 				// A tenth tap starts the spin and the click threads; closing stops both.
 				run.Set("clickCount", 9);

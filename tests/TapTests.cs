@@ -9,7 +9,6 @@ namespace tt_wm_480.Tests
 {
 	public class TapTests
 	{
-		static Color Released { get { return gameFn.Instance.click0.GetPixel(0, 0); } }
 		static Color Pressed { get { return gameFn.Instance.click1.GetPixel(0, 0); } }
 
 		[Fact]
@@ -22,7 +21,7 @@ namespace tt_wm_480.Tests
 				Assert.Equal("click.mp3", run.Get<string>("curFileName"));
 				Assert.True(run.Get<int>("currentSoundLength") > 0);
 				Assert.True(Running.WaitFor(() => run.Pixel(241, 354) == Pressed, 1000));
-				Assert.True(Running.WaitFor(() => run.Pixel(241, 354) == Released, 1000));
+				Assert.True(Running.WaitFor(() => run.Pixel(241, 354) == Running.Released, 1000));
 
 				run.Press(241, 354);
 				Assert.Equal(1, run.Get<int>("clickCount"));
@@ -68,7 +67,7 @@ namespace tt_wm_480.Tests
 				run.Press(241, 228);
 				Assert.False(run.Get<bool>("isPlaying"));
 				Assert.Equal(0, run.Get<int>("clickCount"));
-				Assert.Equal(Released, run.Pixel(241, 354));
+				Assert.Equal(Running.Released, run.Pixel(241, 354));
 
 				run.Press(241, 229);
 				Assert.True(run.Get<bool>("isPlaying"));
@@ -106,7 +105,7 @@ namespace tt_wm_480.Tests
 				Assert.True(clipPlayed);
 				Assert.InRange(shown, 26, 40);
 				Assert.Equal(19, seen.Count);
-				Assert.Equal(Released, run.Pixel(241, 354));
+				Assert.Equal(Running.Released, run.Pixel(241, 354));
 				Assert.Equal(0, run.Get<int>("clickCount"));
 			}
 		}
