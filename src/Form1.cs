@@ -545,9 +545,7 @@ namespace tt_wm_480
 
 		private void mainForm_Resize(object sender, System.EventArgs e)
 		{
-			// Each resize records the current orientation as the one resetScreen restores, and
-			// flags any non-portrait orientation for CheckOrientation.
-			initialOrientation = Microsoft.WindowsCE.Forms.SystemSettings.ScreenOrientation;
+			// Each resize flags any non-portrait orientation for CheckOrientation.
 			if (Microsoft.WindowsCE.Forms.SystemSettings.ScreenOrientation != Microsoft.WindowsCE.Forms.ScreenOrientation.Angle0)
 				orientationChanged = true;
 			else
@@ -751,6 +749,8 @@ namespace tt_wm_480
         [DllImport("coredll.dll", EntryPoint = "SetSystemPowerState", SetLastError = true)]
         public static extern int SetSystemPowerState(string psState, int StateFlags, int Options);
 
+		private static GCHandle h;
+
 		/// <summary>
 		/// Get a pointer to byte for the specified Unicode character string.
 		/// </summary>
@@ -761,7 +761,10 @@ namespace tt_wm_480
             // FMOD receives the file name as a null-terminated byte string in the default code
             // page.
             byte[] b=Encoding.Default.GetBytes(filename+'\0');
-			GCHandle h = GCHandle.Alloc(b, GCHandleType.Pinned);
+			// The previous name is unpinned: FMOD has already opened its file.
+			if (h.IsAllocated)
+				h.Free();
+			h = GCHandle.Alloc(b, GCHandleType.Pinned);
 
 			// On a version 1 runtime the pinned address is moved 4 bytes forward so that it points
 			// at the first byte of the string.

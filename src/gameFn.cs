@@ -89,7 +89,7 @@ namespace tt_wm_480
 			int width = image.Width;
 			int height = image.Height;
 			g.DrawImage(image, new Rectangle(x, y, width, height), 0, 0, width, height, GraphicsUnit.Pixel, attr);
-			attr = null;
+			attr.Dispose();
 		}
 		public void drawTransparentImage(Graphics g, Bitmap image, int x, int y, int vertical, int horizontal)
 		{
@@ -120,6 +120,7 @@ namespace tt_wm_480
 					break;
 			}
 			g.DrawImage(image, new Rectangle(x, y, width, height), 0, 0, width, height, GraphicsUnit.Pixel, attr);
+			attr.Dispose();
 		}
 		#endregion
 		public static readonly gameFn Instance = new gameFn();

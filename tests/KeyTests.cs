@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Xunit;
-using Device = Microsoft.WindowsCE.Forms;
 
 namespace tt_wm_480.Tests
 {
@@ -33,11 +32,7 @@ namespace tt_wm_480.Tests
 			using (var run = new Running())
 			{
 				Assert.True(run.WaitForButtonScreen());
-				// The device turns; the tap's redraw forces portrait, and quitting turns it back.
-				Device.SystemSettings.ScreenOrientation = Device.ScreenOrientation.Angle90;
-				run.Raise("OnResize", System.EventArgs.Empty);
 				run.Press(241, 354);
-				Assert.True(Running.WaitFor(() => Device.SystemSettings.ScreenOrientation == Device.ScreenOrientation.Angle0, 1000));
 				run.Raise("OnKeyUp", new KeyEventArgs(Keys.Escape));
 				Assert.False(run.Form.IsDisposed);
 
@@ -45,8 +40,6 @@ namespace tt_wm_480.Tests
 				run.Raise("OnKeyUp", new KeyEventArgs(Keys.F2));
 				Assert.True(run.Program.Join(5000));
 				Assert.True(run.Form.IsDisposed);
-				Assert.Equal(Device.ScreenOrientation.Angle90, Device.SystemSettings.ScreenOrientation);
-				Device.SystemSettings.ScreenOrientation = Device.ScreenOrientation.Angle0;
 			}
 		}
 	}

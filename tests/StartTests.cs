@@ -48,7 +48,7 @@ namespace tt_wm_480.Tests
 		}
 
 		[Fact]
-		public void PortraitIsForcedAtStartAndAgainAfterAResize()
+		public void PortraitIsForcedWhileRunningAndTheStartOrientationComesBackOnQuit()
 		{
 			Device.SystemSettings.ScreenOrientation = Device.ScreenOrientation.Angle90;
 			using (var run = new Running())
@@ -58,10 +58,14 @@ namespace tt_wm_480.Tests
 
 				Device.SystemSettings.ScreenOrientation = Device.ScreenOrientation.Angle270;
 				run.Raise("OnResize", EventArgs.Empty);
-				Assert.Equal(Device.ScreenOrientation.Angle270, run.Get<Device.ScreenOrientation>("initialOrientation"));
 				// The redraw on activation goes through Render, which turns the device back.
 				run.Raise("OnActivated", EventArgs.Empty);
 				Assert.Equal(Device.ScreenOrientation.Angle0, Device.SystemSettings.ScreenOrientation);
+
+				run.Raise("OnKeyUp", new KeyEventArgs(Keys.Escape));
+				Assert.True(run.Program.Join(5000));
+				Assert.Equal(Device.ScreenOrientation.Angle90, Device.SystemSettings.ScreenOrientation);
+				Device.SystemSettings.ScreenOrientation = Device.ScreenOrientation.Angle0;
 			}
 		}
 	}
