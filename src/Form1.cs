@@ -89,7 +89,7 @@ namespace tt_wm_480
 										"quality_control_radar_gun.mp3","repealed_speed_limit.mp3","rude_not_to_speed.mp3","siren_still_working.mp3",
 										"sleep_driving.mp3","speedometer.mp3","testing_reflexes.mp3","tornado.mp3","very_long_name.mp3",
 										"wedding.mp3","sleepy_very_sleepy.mp3","click.mp3"};
-			this.path=Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath)+Path.DirectorySeparatorChar;
+			this.path=gloabConfig.GetApplicationDirectory()+Path.DirectorySeparatorChar;
 			
 			starterClick=new ThreadStart(paintClick);
 			random=new Random();
@@ -878,7 +878,7 @@ namespace tt_wm_480
 		/// <returns></returns>
 		public static string GetApplicationDirectory()
 		{
-			return Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			return Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 		}
     }
 }
