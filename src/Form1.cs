@@ -31,8 +31,8 @@ namespace tt_wm_480
 		private bool isClick;
 		private bool isPlaying;
 		private System.Collections.Generic.List<int> overSounds;
-		private ThreadStart starter;
-		private Thread thread1;
+		private ThreadStart starterRound;
+		private Thread threadRound;
 		private ThreadStart starterClick;
 		private Thread threadClick;
 		private ThreadStart soundStart;
@@ -89,11 +89,11 @@ namespace tt_wm_480
 										"quality_control_radar_gun.mp3","repealed_speed_limit.mp3","rude_not_to_speed.mp3","siren_still_working.mp3",
 										"sleep_driving.mp3","speedometer.mp3","testing_reflexes.mp3","tornado.mp3","very_long_name.mp3",
 										"wedding.mp3","sleepy_very_sleepy.mp3","click.mp3"};
-			this.path=gloabConfig.GetApplicationDirectory()+Path.DirectorySeparatorChar;
+			this.path=globalConfig.GetApplicationDirectory()+Path.DirectorySeparatorChar;
 			
 			starterClick=new ThreadStart(paintClick);
 			random=new Random();
-			restOverSounds();
+			resetOverSounds();
 
 			soundStart=new ThreadStart(soundTarget);
 			soundThread=new Thread(soundStart);
@@ -243,7 +243,7 @@ namespace tt_wm_480
 			PPC.Close();
 		}
 
-		private void restOverSounds()
+		private void resetOverSounds()
 		{
 			this.overSounds=new System.Collections.Generic.List<int>();
 			// Fills 0..32 only, leaving out the tenth-tap clip and the click.
@@ -338,10 +338,10 @@ namespace tt_wm_480
 					offScreenGraphics.DrawImage(gameFn.Instance.spin[i % 19], 0, 0);
 					i++;
 					this.Invoke(new paintAll(doPaint));
-					this.thread1.Join(200);
+					this.threadRound.Join(200);
 				}
 				else
-					thread1.Join(200);
+					threadRound.Join(200);
 			}
 
 			introState=1;
@@ -375,9 +375,9 @@ namespace tt_wm_480
 				{
 					introState = 3;
 					this.soundIndex = 33;
-					starter = new ThreadStart(paintRound);
-					thread1 = new Thread(starter);
-					thread1.Start();
+					starterRound = new ThreadStart(paintRound);
+					threadRound = new Thread(starterRound);
+					threadRound.Start();
 				}
 				catch (Exception) { }
 				clickCount = 0;
@@ -396,7 +396,7 @@ namespace tt_wm_480
 				if (haveClickCount == 33)
 				{
 					haveClickCount = 0;
-					restOverSounds();
+					resetOverSounds();
 				}
 			}
 		}
@@ -476,11 +476,11 @@ namespace tt_wm_480
 		{
 			// Worker threads are stopped before the form goes away. The sound poller is aborted
 			// without waiting for it.
-			if (thread1 != null)
+			if (threadRound != null)
 			{
-				thread1.Abort();
-				thread1.Join();
-				thread1 = null;
+				threadRound.Abort();
+				threadRound.Join();
+				threadRound = null;
 			}
 			if (threadClick != null)
 			{
@@ -519,10 +519,10 @@ namespace tt_wm_480
 						e.Handled=true;
 						this.resetScreen();
 
-						if (thread1 != null)
+						if (threadRound != null)
 						{
-							thread1.Abort();
-							thread1 = null;
+							threadRound.Abort();
+							threadRound = null;
 						}
 						if (threadClick != null)
 						{
@@ -785,15 +785,15 @@ namespace tt_wm_480
             byte[] b = Encoding.Default.GetBytes(filename + '\0');
 			// The block is zero-filled. The bytes are copied only when the allocation succeeded,
 			// otherwise IntPtr.Zero is returned.
-			IntPtr hMergHandle = PPC.LocalAlloc(System.Convert.ToUInt32(PPC.LMEM_ZEROINIT), System.Convert.ToUInt32(b.Length));
+			IntPtr hMem = PPC.LocalAlloc(System.Convert.ToUInt32(PPC.LMEM_ZEROINIT), System.Convert.ToUInt32(b.Length));
 			IntPtr p = IntPtr.Zero;
 
-			if (!p.Equals(hMergHandle))
+			if (!p.Equals(hMem))
 			{
-				System.Runtime.InteropServices.Marshal.Copy(b, 0, hMergHandle, b.Length);
+				System.Runtime.InteropServices.Marshal.Copy(b, 0, hMem, b.Length);
 			}
 
-			return hMergHandle;
+			return hMem;
         }
     }
 
@@ -801,7 +801,7 @@ namespace tt_wm_480
     /// LoadingScreen, ButtonScreen and RoundScreen have the same values as the introState numbers
     /// 0, 1 and 3 in mainForm.
     /// </summary>
-    class gloabConfig
+    class globalConfig
     {
 		public static bool firstRun = true;
 

@@ -38,7 +38,7 @@ namespace tt_wm_480.Tests
 				// A tenth tap starts the spin and the click threads; closing stops both.
 				run.Set("clickCount", 9);
 				run.Press(241, 354);
-				Thread spin = run.Get<Thread>("thread1");
+				Thread spin = run.Get<Thread>("threadRound");
 				Thread click = run.Get<Thread>("threadClick");
 				Assert.True(spin.IsAlive);
 				run.Form.Invoke((MethodInvoker)run.Form.Close);
