@@ -57,8 +57,8 @@ namespace tt_wm_480
 					Microsoft.WindowsCE.Forms.SystemSettings.ScreenOrientation = Microsoft.WindowsCE.Forms.ScreenOrientation.Angle0;
 					// After turning to portrait, a 640 by 480 client area is swapped to 480 by
 					// 640. GameArea keeps the size from before the change, for resetScreen.
-					if (this.ClientSize.Width == 640 && this.ClientSize.Height == 480)
-						this.ClientSize = new Size(480, 640);
+					if (this.ClientSize.Width == globalConfig.gHeight && this.ClientSize.Height == globalConfig.gWidth)
+						this.ClientSize = new Size(globalConfig.gWidth, globalConfig.gHeight);
 					orientationChanged = false;
 				}
 				catch(Exception) { }
@@ -78,7 +78,7 @@ namespace tt_wm_480
 			gameFn.Instance.LoadGame();
 			onScreenGraphics = this.CreateGraphics();
 
-			introState = 0;
+			introState = globalConfig.LoadingScreen;
 			// Indices 0..32 are the excuse pool, 33 is the tenth-tap clip and 34 is the click.
 			// Other code uses these positions by number, so the order matters.
 			this.soundName=new string[]{"accelorator_stuck.mp3","bank_robber.mp3","birth.mp3","car_gone_crazy.mp3","car_two_speeds.mp3",
@@ -167,20 +167,20 @@ namespace tt_wm_480
 			else
 			{
 				// A finished non-click clip ends the tap. On the button screen the button is
-				// redrawn and taps are accepted again. On the spin screen, state 3 drops to 1 so
-				// paintRound can leave its loop.
+				// redrawn and taps are accepted again. On the spin screen, RoundScreen drops to
+				// ButtonScreen so paintRound can leave its loop.
 				if (isPlaying)
 				{
 					isClick = false;
-					if (introState == 1)
+					if (introState == globalConfig.ButtonScreen)
 					{
 						isPlaying = false;
 						paintButton(false, false);
 					}
 					else
 					{
-						if (introState == 3)
-							introState = 1;
+						if (introState == globalConfig.RoundScreen)
+							introState = globalConfig.ButtonScreen;
 					}
 				}
 				soundThread.Abort();
@@ -276,13 +276,13 @@ namespace tt_wm_480
 				Thread.Sleep(50);
 			}
 
-			introState=1;
+			introState=globalConfig.ButtonScreen;
 			paintButton(false,false);
 		}
 
 		private void paintClick()
 		{
-			if (introState == 1)
+			if (introState == globalConfig.ButtonScreen)
 			{
 				this.isClick = true;
 				paintButton(true, false);
@@ -318,9 +318,9 @@ namespace tt_wm_480
 		
 		private void mainForm_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			// Loading runs inside the first Paint and sets introState to 1 when done, so later
-			// paints skip it.
-			if(introState==0) paintLoading();			
+			// Loading runs inside the first Paint and sets introState to ButtonScreen when
+			// done, so later paints skip it.
+			if(introState==globalConfig.LoadingScreen) paintLoading();			
 		}
 
 
@@ -328,8 +328,8 @@ namespace tt_wm_480
 		{
 			int i=0;
 			// Runs at least 26 frames, cycling the 19 spin images, and keeps going while the
-			// special clip plays in state 3. At 200 ms per frame the minimum is about 5.2 seconds.
-			while(introState==3 || i<=25)
+			// special clip plays on RoundScreen. At 200 ms per frame the minimum is about 5.2 s.
+			while(introState==globalConfig.RoundScreen || i<=25)
 			{
 				// While the pressed-button image is up, no frame is drawn and the frame counter is
 				// held.
@@ -344,7 +344,7 @@ namespace tt_wm_480
 					threadRound.Join(200);
 			}
 
-			introState=1;
+			introState=globalConfig.ButtonScreen;
 			paintButton(false,false);
 			this.isPlaying=false;
 		}
@@ -373,7 +373,7 @@ namespace tt_wm_480
 			{
 				try
 				{
-					introState = 3;
+					introState = globalConfig.RoundScreen;
 					this.soundIndex = 33;
 					starterRound = new ThreadStart(paintRound);
 					threadRound = new Thread(starterRound);
@@ -407,7 +407,7 @@ namespace tt_wm_480
 			int y=e.Y;
 			switch(introState)
 			{
-				case 1:
+				case globalConfig.ButtonScreen:
 					if(!isPlaying)
 					{if(checkPoint(x,y)==0)	paintButton(false,false); else
 					if(checkPoint(x,y)==1)	
@@ -428,7 +428,7 @@ namespace tt_wm_480
 			int y=e.Y;
 			switch(introState)
 			{
-				case 1:
+				case globalConfig.ButtonScreen:
 					if(!isPlaying)
 					{
 						if(checkPoint(x,y)==1)	{if(isClick) paintButton(true,false);} else
@@ -446,7 +446,7 @@ namespace tt_wm_480
 			int r=0;
 			switch(introState)
 			{
-				case 1:
+				case globalConfig.ButtonScreen:
 					// Button hit test: a circle of radius 125 centred at (241, 354), since 125 *
 					// 125 = 15625. A tap at (241, 229) lies on the edge and counts.
 					if ((241 - x) * (241 - x) + (354 - y) * (354 - y) <= 15625) r = 1; else
@@ -499,7 +499,7 @@ namespace tt_wm_480
 		{
 			// On reactivation the button screen is redrawn, keeping the pressed state if a tap is
 			// in progress.
-			if(introState==1)
+			if(introState==globalConfig.ButtonScreen)
 			{
 				this.paintButton(this.isClick,false);
 			}
@@ -514,7 +514,7 @@ namespace tt_wm_480
 				case Keys.Escape:case Keys.F2:
 					// Exit is allowed only on the button screen with nothing playing. The
 					// orientation is restored before the threads are stopped and the form closes.
-					if(!isPlaying && introState==1)
+					if(!isPlaying && introState==globalConfig.ButtonScreen)
 					{
 						e.Handled=true;
 						this.resetScreen();
@@ -798,8 +798,7 @@ namespace tt_wm_480
     }
 
     /// <summary>
-    /// LoadingScreen, ButtonScreen and RoundScreen have the same values as the introState numbers
-    /// 0, 1 and 3 in mainForm.
+    /// LoadingScreen, ButtonScreen and RoundScreen are the values of introState in mainForm.
     /// </summary>
     class globalConfig
     {

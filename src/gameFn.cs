@@ -97,25 +97,25 @@ namespace tt_wm_480
 			attr.SetColorKey(Color.White, Color.White);
 			int width = image.Width;
 			int height = image.Height;
-			// A vertical value of 5 centres the image on y and 0 puts its bottom edge on y. Any
+			// VCENTER centres the image on y and BOTTOM puts its bottom edge on y. Any
 			// other value keeps y as the top.
 			switch (vertical)
 			{
-				case 5:
+				case globalConfig.VCENTER:
 					y -= height / 2;
 					break;
-				case 0:
+				case globalConfig.BOTTOM:
 					y -= height;
 					break;
 			}
-			// 1 centres on x and 3 puts the right edge on x. For example, width 41, x 100 and 1
-			// give x 80, because 41/2 truncates to 20.
+			// HCENTER centres on x and RIGHT puts the right edge on x. For example, width 41, x 100
+			// and HCENTER give x 80, because 41/2 truncates to 20.
 			switch (horizontal)
 			{
-				case 1:
+				case globalConfig.HCENTER:
 					x -= width / 2;
 					break; 
-				case 3:
+				case globalConfig.RIGHT:
 					x -= width;
 					break;
 			}
