@@ -785,10 +785,9 @@ namespace tt_wm_480
             byte[] b = Encoding.Default.GetBytes(filename + '\0');
 			// The block is zero-filled. The bytes are copied only when the allocation succeeded,
 			// otherwise IntPtr.Zero is returned.
-			IntPtr hMem = PPC.LocalAlloc(System.Convert.ToUInt32(PPC.LMEM_ZEROINIT), System.Convert.ToUInt32(b.Length));
-			IntPtr p = IntPtr.Zero;
+			IntPtr hMem = PPC.LocalAlloc(PPC.LMEM_ZEROINIT, (uint)b.Length);
 
-			if (!p.Equals(hMem))
+			if (hMem != IntPtr.Zero)
 			{
 				System.Runtime.InteropServices.Marshal.Copy(b, 0, hMem, b.Length);
 			}

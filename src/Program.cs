@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using tt_wm_480;
 
 namespace tt_wm_480
 {
