@@ -77,7 +77,7 @@ namespace tt_wm_480.Tests
 		/// <summary>Waits until taps are accepted and the released button is drawn.</summary>
 		public bool WaitForButtonScreen()
 		{
-			return WaitFor(() => Get<int>("introState") == 1 && !Get<bool>("isPlaying") && !Get<Thread>("soundThread").IsAlive
+			return WaitFor(() => Get<int>("introState") == globalConfig.ButtonScreen && !Get<bool>("isPlaying") && !Get<Thread>("soundThread").IsAlive
 				&& Pixel(241, 354) == Released, 15000);
 		}
 

@@ -19,7 +19,7 @@ namespace tt_wm_480.Tests
 				Color loading = gameFn.Instance.loading.GetPixel(0, 0);
 				// Part-way: the loading screen with the first segment drawn and the last not yet.
 				Assert.True(Running.WaitFor(() => run.Pixel(5, 555) == Bar && run.Pixel(475, 555) == loading, 5000));
-				Assert.Equal(0, run.Get<int>("introState"));
+				Assert.Equal(globalConfig.LoadingScreen, run.Get<int>("introState"));
 				Assert.True(run.WaitForButtonScreen());
 				Assert.Equal(gameFn.Instance.gbg.GetPixel(0, 0), run.Pixel(5, 555));
 			}

@@ -84,7 +84,7 @@ namespace tt_wm_480.Tests
 				List<Color> frames = gameFn.Instance.spin.Select(b => b.GetPixel(0, 0)).ToList();
 				run.Set("clickCount", 9);
 				run.Press(241, 354);
-				Assert.Equal(3, run.Get<int>("introState"));
+				Assert.Equal(globalConfig.RoundScreen, run.Get<int>("introState"));
 				Assert.Equal(33, run.Get<int>("soundIndex"));
 
 				var seen = new HashSet<int>();
@@ -100,7 +100,7 @@ namespace tt_wm_480.Tests
 						last = frame;
 					}
 					clipPlayed |= run.Get<string>("curFileName") == "sleepy_very_sleepy.mp3";
-					return run.Get<int>("introState") == 1 && !run.Get<bool>("isPlaying");
+					return run.Get<int>("introState") == globalConfig.ButtonScreen && !run.Get<bool>("isPlaying");
 				}, 15000));
 				Assert.True(clipPlayed);
 				Assert.InRange(shown, 26, 40);
